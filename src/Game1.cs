@@ -23,6 +23,7 @@ namespace AngryBirdsSeasons
 			
 			Content.RootDirectory = "Content";
 			Fusion.Game.RegisterComDll("AngryBirdsSeasons-native.dll");
+			fusionGame = new Fusion.Game();
 
 			Microsoft.Phone.Shell.PhoneApplicationService.Current.Activated +=
 				new System.EventHandler<Microsoft.Phone.Shell.ActivatedEventArgs>(gameActivatedHandler);
@@ -33,7 +34,6 @@ namespace AngryBirdsSeasons
 
 		protected override void Initialize()
 		{
-			fusionGame = new Fusion.Game();
 			base.Initialize();
 			oldState = GamePad.GetState(PlayerIndex.One);
         }

@@ -1,0 +1,1 @@
+new AngryBirdsSeasons.Game1().Run();
